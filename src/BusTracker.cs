@@ -688,7 +688,7 @@ namespace FindSystem
         /// <summary>
         /// バストラッカーフォルダ
         /// </summary>
-        const string XmlBusTrackerPath = @"FindSystemDatabase\xml\getroutes\";
+        const string XmlBusTrackerPath = @"FindSystemDatabase/xml/getroutes/";
         /// <summary>
         /// {0}置換文字列
         /// </summary>
@@ -905,6 +905,8 @@ namespace FindSystem
                 // no vehicle element has no "Vehicle" table, and the method then returns null
                 // while still marking the fetch as successful.
                 MyDataSet.ReadXml(XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()));
+                // Closing the reply frees its connection for the next request.
+                MyWebResponse.Close();
                 DataTable dt = MyDataSet.Tables["Vehicle"];
                 // This is reset on every read so an error from an earlier reply does not carry
                 // over. Only this method sets ErrorFlag. It becomes 1 whenever ReadXml built an
@@ -964,6 +966,7 @@ namespace FindSystem
                 MyWebResponse = MyRequest.GetResponse();
 
                 MyDataSet.ReadXml(XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()));
+                MyWebResponse.Close();
                 // Pattern points arrive as "pt" elements, and the array keeps their order in the
                 // reply.
                 DataTable dt = MyDataSet.Tables["pt"];
@@ -1006,6 +1009,7 @@ namespace FindSystem
                 MyWebResponse = MyRequest.GetResponse();
 
                 MyDataSet.ReadXml(XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()));
+                MyWebResponse.Close();
                 // Transfer predictions come from the same "prd" table, read by
                 // GetTransferGuideRecord into the same record type.
                 DataTable dt = MyDataSet.Tables["prd"];
@@ -1049,6 +1053,7 @@ namespace FindSystem
                 MyWebResponse = MyRequest.GetResponse();
 
                 MyDataSet.ReadXml(XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()));
+                MyWebResponse.Close();
                 DataTable dt = MyDataSet.Tables["prd"];
                 if (dt != null)
                 {
@@ -1088,6 +1093,7 @@ namespace FindSystem
                 MyWebResponse = MyRequest.GetResponse();
 
                 MyDataSet.ReadXml(XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()));
+                MyWebResponse.Close();
                 DataTable dt = MyDataSet.Tables["ptr"];
                 if (dt != null)
                 {

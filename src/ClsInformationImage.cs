@@ -169,11 +169,11 @@ namespace FindSystem
                         //出力先ディレクトリが存在しない場合はフォルダを作成する
                         System.IO.Directory.CreateDirectory(dirpath);
                     }
-                    // filename is appended directly, so the directory must end with a backslash; a
-                    // root such as "C:\" already does.
-                    if (dirpath.EndsWith("\\") == false)
+                    // filename is appended directly, so the directory must end with a separator; a
+                    // root such as "C:\" or "/" already does.
+                    if (dirpath.EndsWith("\\") == false && dirpath.EndsWith("/") == false)
                     {
-                        dirpath = dirpath + "\\";
+                        dirpath = dirpath + System.IO.Path.DirectorySeparatorChar;
                     }
                 }
                 else

@@ -41,9 +41,6 @@ namespace FindSystem {
 
             DateTime nowTime = DateTime.Now;
             int hour = nowTime.Hour;
-            // The hour read from the clock is replaced by 18 here, so the peak branch is taken
-            // whatever the time.
-            hour = 18;
             // Peak is hours 7 to 9 and 17 to 19; for example 10 and 16 are off-peak because both
             // bounds are exclusive.
             if (hour > 6 && hour < 10 || hour > 16 && hour < 20) {

@@ -36,16 +36,16 @@ namespace FindSystem
 		private const string FormatURL0 = "{0}";
 		private const string FormatURL1 = "{1}";
 
-		private const string FontPath = @"FindSystemDatabase\Tamika\";
+		private const string FontPath = @"FindSystemDatabase/Tamika/";
 
-		private const string SubFilename = @"FindSystemDatabase\xml\FindSystemBusStopInfo.xml";
+		private const string SubFilename = @"FindSystemDatabase/xml/FindSystemBusStopInfo.xml";
 
-		private const string MovieListXmlFile = @"FindSystemDatabase\xml\FindSystemMovieList.xml";
+		private const string MovieListXmlFile = @"FindSystemDatabase/xml/FindSystemMovieList.xml";
 
-		private const string SettingFilepath = @"FindSystemDatabase\xml\";
+		private const string SettingFilepath = @"FindSystemDatabase/xml/";
 		private const string SettingFilename = "FindSystemSetting.xml";
 
-		private const string StopRelationFilename = @"FindSystemDatabase\xml\FindSystemStopRelation.xml";
+		private const string StopRelationFilename = @"FindSystemDatabase/xml/FindSystemStopRelation.xml";
 		private const int DM_NORMAL = 0;
 		private const int DM_STOP = 1;
 
@@ -314,12 +314,12 @@ namespace FindSystem
 			try
 			{
 				//Movie File Path
-				MovieFilePath = @"FindSystemDatabase\CM\";
+				MovieFilePath = @"FindSystemDatabase/CM/";
 
 				//XML File Path
-				XmlRoutesPath = SettingFilepath + @"getroutes\";
-				XmlDirectionsPath = SettingFilepath + @"getdirections\";
-				XmlStopsPath = SettingFilepath + @"getstops\";
+				XmlRoutesPath = SettingFilepath + @"getroutes/";
+				XmlDirectionsPath = SettingFilepath + @"getdirections/";
+				XmlStopsPath = SettingFilepath + @"getstops/";
 
 				DispMode = DM_NORMAL;
 
@@ -846,9 +846,7 @@ namespace FindSystem
 										{
 											disp_Predata[i].StopId = Convert.ToString(prer[i].Stpid);
 											disp_Predata[i].StopName = Convert.ToString(prer[i].Stpnm);
-											// TimeSpan.Minutes is the minute component (0–59), not
-											// total minutes.
-											disp_Predata[i].ForecastTime = Convert.ToInt32((prer[i].Prdtm - prer[i].Tmstmp).Minutes);
+											disp_Predata[i].ForecastTime = Convert.ToInt32((prer[i].Prdtm - prer[i].Tmstmp).TotalMinutes);
 
 											// Values outside 0–199 are cleared to null, and a null
 											// forecast draws as an empty field.
@@ -875,7 +873,7 @@ namespace FindSystem
 
 											disp_Predata2[i].StopId = Convert.ToString(prer[i].Stpid);
 											disp_Predata2[i].StopName = Convert.ToString(prer[i].Stpnm);
-											disp_Predata2[i].ForecastTime = Convert.ToInt32((prer[i].Prdtm - prer[i].Tmstmp).Minutes);
+											disp_Predata2[i].ForecastTime = Convert.ToInt32((prer[i].Prdtm - prer[i].Tmstmp).TotalMinutes);
 											disp_Predata2[i].divisions = "";
 											// The movie lookup uses the id from disp_Predata,
 											// which was set from the same prediction two lines
@@ -1079,7 +1077,7 @@ namespace FindSystem
 												disp_Transfar[i].StationNumber = "";
 												disp_Transfar[i].StopName = "Rt. " + tgr[i].Rt;
 												disp_Transfar[i].TransfersGuide = "To " + tgr[i].Des;
-												disp_Transfar[i].ForecastTime = Convert.ToInt32((tgr[i].Prdtm - tgr[i].Tmstmp).Minutes);
+												disp_Transfar[i].ForecastTime = Convert.ToInt32((tgr[i].Prdtm - tgr[i].Tmstmp).TotalMinutes);
 												disp_Transfar[i].MovieId = "";
 												disp_Transfar[i].divisions = "";
 												// Transfers predicted at a different stop id than
@@ -1380,7 +1378,7 @@ namespace FindSystem
 										disp_ThinningOutPre[0].StopId = Convert.ToString(prer[intNumberOfThinningOut].Stpid);
 										Comp_Predata = disp_ThinningOutPre[0].StopId;
 										disp_ThinningOutPre[0].StopName = Convert.ToString(prer[intNumberOfThinningOut].Stpnm);
-										disp_ThinningOutPre[0].ForecastTime = Convert.ToInt32((prer[intNumberOfThinningOut].Prdtm - prer[intNumberOfThinningOut].Tmstmp).Minutes);
+										disp_ThinningOutPre[0].ForecastTime = Convert.ToInt32((prer[intNumberOfThinningOut].Prdtm - prer[intNumberOfThinningOut].Tmstmp).TotalMinutes);
 										if (disp_ThinningOutPre[0].ForecastTime > 199)
 										{
 											disp_ThinningOutPre[0].ForecastTime = null;
@@ -2273,19 +2271,23 @@ namespace FindSystem
 					else if (childNode.Name == "Busnumber")
 					{
 						intBusNumber = Convert.ToInt32(childNode.InnerText);
+						InputBusNumber = intBusNumber;
 						bt.BusNum = Convert.ToInt32(childNode.InnerText);
 					}
 					else if (childNode.Name == "SwitchTime")
 					{
 						intSwitchTime = Convert.ToInt32(childNode.InnerText);
+						InputSwitchTime = intSwitchTime;
 					}
 					else if (childNode.Name == "DetaGetTime")
 					{
 						intDetaGetTime = Convert.ToInt32(childNode.InnerText);
+						InputDetaGetTime = intDetaGetTime;
 					}
 					else if (childNode.Name == "NumberOfThinningOut")
 					{
 						intNumberOfThinningOut = Convert.ToInt32(childNode.InnerText);
+						InputNumberOfThinningOut = intNumberOfThinningOut;
 					}
 					else if (childNode.Name == "TransferText")
 					{
@@ -2358,9 +2360,6 @@ namespace FindSystem
 				XmlDoc.WriteString(SelectedLedBrightness.ToString());
 				XmlDoc.WriteEndElement();
 				XmlDoc.WriteStartElement("Busnumber");
-				// The bus number, times and thinning are written from the Input* fields, not from
-				// the values read at startup. Saving without opening the dialog stores the
-				// constructor defaults.
 				XmlDoc.WriteString(Convert.ToString(InputBusNumber));
 				XmlDoc.WriteEndElement();
 
@@ -3163,7 +3162,7 @@ namespace FindSystem
 				NotChangeLedFlag = 1;
 				// The background image is loaded from disk on every rebuild, and the result is
 				// saved as RouteInfomation.jpg, the same name used as the fallback display file.
-				Bitmap orig = new Bitmap(@"FindSystemDatabase\CM\BRANELOR_logo_back.png");
+				Bitmap orig = new Bitmap(@"FindSystemDatabase/CM/BRANELOR_logo_back.png");
 				ClsInformationImage iimg = new ClsInformationImage(orig);
 				ClsBusstopAllInfo cbai = (ClsBusstopAllInfo)disp_bai[0];
 				ClsBusstopAllInfo cbai2 = (ClsBusstopAllInfo)disp_bai[5];

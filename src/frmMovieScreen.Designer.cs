@@ -40,6 +40,7 @@ namespace FindSystem
             this.Name = "frmMovieScreen";
             this.Text = "frmMovieScreen";
             this.Load += new System.EventHandler(this.MyLoad);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.MyFormClosed);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.MyKeyDown);
             this.ResumeLayout(false);
 

@@ -18,7 +18,7 @@ namespace FindSystem
         /// <summary>
         /// Relative, so it is resolved against the process's current directory.
         /// </summary>
-        private string SettingFilepath = @"FindSystemDatabase\xml\";
+        private string SettingFilepath = @"FindSystemDatabase/xml/";
         private string SettingFilename = "FindSystemSetting.xml";
 
         public frmMovieScreen(frmFindsystem frm)

@@ -1,0 +1,9 @@
+namespace FindSystem
+{
+    /// <summary>
+    /// Marks the record classes that BusTracker builds from its replies.
+    /// </summary>
+    public interface ILinkData
+    {
+    }
+}

@@ -1,0 +1,56 @@
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using FindSystem;
+
+/// <summary>
+/// Reaches the main form's private members, and makes forms whose settings come from a file
+/// read by the program's own SettingXmlRead.
+/// </summary>
+internal static class Find
+{
+    private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+    public static object Call(object target, string method, params object[] args)
+    {
+        return target.GetType().GetMethod(method, Any).Invoke(target, args);
+    }
+
+    public static T Get<T>(object target, string field)
+    {
+        return (T)target.GetType().GetField(field, Any).GetValue(target);
+    }
+
+    public static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, Any).SetValue(target, value);
+    }
+
+    public static BusTracker Tracker(frmFindsystem form)
+    {
+        return Get<BusTracker>(form, "bt");
+    }
+
+    public static ClsBusstopAllInfo Row(frmFindsystem form, string list, int index)
+    {
+        return (ClsBusstopAllInfo)Get<ArrayList>(form, list)[index];
+    }
+
+    /// <summary>
+    /// A main form (not shown, so no dialog opens) that has read a settings file with these values.
+    /// </summary>
+    public static frmFindsystem Form(int bus = 1940, int thinning = 0, string talk = "", int switchTime = 5, int getTime = 10)
+    {
+        var writer = new frmFindsystem();
+        writer.InputBusNumber = bus;
+        writer.InputNumberOfThinningOut = thinning;
+        writer.InputSwitchTime = switchTime;
+        writer.InputDetaGetTime = getTime;
+        writer.strGuideTalkEnable = talk;
+        string dir = Path.Combine(Path.GetTempPath(), "findsystem-tests") + "/";
+        writer.SettingXmlWrite(dir, "setting.xml");
+        var form = new frmFindsystem();
+        Call(form, "SettingXmlRead", dir, "setting.xml");
+        return form;
+    }
+}
