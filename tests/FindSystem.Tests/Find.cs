@@ -1,7 +1,11 @@
+using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
 using FindSystem;
+using Xunit;
 
 /// <summary>
 /// Reaches the main form's private members, and makes forms whose settings come from a file
@@ -24,6 +28,30 @@ internal static class Find
     public static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, Any).SetValue(target, value);
+    }
+
+    /// <summary>
+    /// Points the form's serial port at the LED sign stand-in, which tests/run.sh starts here.
+    /// </summary>
+    public static void OpenSign(frmFindsystem form)
+    {
+        Assert.True(File.Exists("ledsign"), "the LED sign stand-in runs");
+        form.SelectedPortname = "ledsign";
+        Call(form, "SerialOpen");
+    }
+
+    /// <summary>
+    /// The bytes the LED sign stand-in receives while send runs.
+    /// </summary>
+    public static byte[] Sent(int count, Action send)
+    {
+        long before = File.Exists("ledsign.bin") ? new FileInfo("ledsign.bin").Length : 0;
+        send();
+        for (int i = 0; i < 100 && new FileInfo("ledsign.bin").Length < before + count; i++)
+        {
+            Thread.Sleep(20);
+        }
+        return File.ReadAllBytes("ledsign.bin").Skip((int)before).ToArray();
     }
 
     public static BusTracker Tracker(frmFindsystem form)

@@ -123,17 +123,9 @@ public class LcdTests
     {
         frmFindsystem form = Find.Form();
         Assert.True(form.DownloadTest(new ToolStripProgressBar()));
-        Assert.True(File.Exists("ledsign"), "the LED sign stand-in runs");
-        form.SelectedPortname = "ledsign";
-        Find.Call(form, "SerialOpen");
-        long before = File.Exists("ledsign.bin") ? new FileInfo("ledsign.bin").Length : 0;
-        form.EnterConfigMode();
+        Find.OpenSign(form);
+        Assert.Equal(new byte[3037], Find.Sent(3037, form.EnterConfigMode));
         Assert.Equal("Select a bus route.", Find.Get<Label>(form, "labelMessage").Text);
-        for (int i = 0; i < 100 && new FileInfo("ledsign.bin").Length < before + 3037; i++)
-        {
-            System.Threading.Thread.Sleep(20);
-        }
-        Assert.Equal(new byte[3037], File.ReadAllBytes("ledsign.bin").Skip((int)before).ToArray());
 
         Find.Set(form, "BusStopNum", 3);
         form.NextBusStop();

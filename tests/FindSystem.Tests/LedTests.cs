@@ -1,7 +1,6 @@
 using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using FindSystem;
 using Xunit;
 
@@ -45,20 +44,15 @@ public class LedTests
     [Fact]
     public void SentFrameCarriesTheRowsTextAndMinutes()
     {
-        Assert.True(File.Exists("ledsign"), "the LED sign stand-in runs");
         frmFindsystem form = Find.Form();
-        form.SelectedPortname = "ledsign";
-        Find.Call(form, "SerialOpen");
+        Find.OpenSign(form);
         Find.Set(form, "disp_bai", Rows());
-        long before = File.Exists("ledsign.bin") ? new FileInfo("ledsign.bin").Length : 0;
 
-        Find.Call(form, "SetLedData");
-        form.SendLedData();
-        for (int i = 0; i < 100 && new FileInfo("ledsign.bin").Length < before + 3037; i++)
+        byte[] frame = Find.Sent(3037, () =>
         {
-            Thread.Sleep(20);
-        }
-        byte[] frame = File.ReadAllBytes("ledsign.bin").Skip((int)before).ToArray();
+            Find.Call(form, "SetLedData");
+            form.SendLedData();
+        });
 
         Assert.Equal(3037, frame.Length);
         Assert.Equal(new byte[] { 0, 128, 0, 0 }, frame.Take(4));
