@@ -14,13 +14,35 @@ public class LiveTrackingTests
         return bt.GetPredictionsFeatured();
     }
 
+    private static string Text(BusTracker.PredictionsRecord[] prer)
+    {
+        return string.Join(";", prer.Select(p => p.Stpnm + (p.Prdtm - p.Tmstmp)));
+    }
+
+    /// <summary>
+    /// Polls once and returns the bus's predictions, polling again if they changed meanwhile
+    /// (the clock passed a minute, or the bus a stop).
+    /// </summary>
+    private static BusTracker.PredictionsRecord[] Poll(frmFindsystem form)
+    {
+        for (int i = 0; ; i++)
+        {
+            string before = Text(Predictions(form));
+            form.GetBusTrackerData();
+            BusTracker.PredictionsRecord[] after = Predictions(form);
+            if (before == Text(after) || i == 2)
+            {
+                return after;
+            }
+        }
+    }
+
     [Fact]
     public void PollBuildsSixRowsWithMinutesAndTheDestination()
     {
         // A slow bus, so that the later stops are more than an hour away.
         frmFindsystem form = Find.Form(bus: 1943);
-        form.GetBusTrackerData();
-        BusTracker.PredictionsRecord[] prer = Predictions(form);
+        BusTracker.PredictionsRecord[] prer = Poll(form);
 
         for (int i = 0; i < 5; i++)
         {
@@ -108,8 +130,7 @@ public class LiveTrackingTests
     public void ThinningSkipsTheNearestStops()
     {
         frmFindsystem form = Find.Form(thinning: 1);
-        form.GetBusTrackerData();
-        BusTracker.PredictionsRecord[] prer = Predictions(form);
+        BusTracker.PredictionsRecord[] prer = Poll(form);
 
         Assert.Equal(prer[1].Stpnm, Find.Row(form, "disp_pre", 0).StopName);
         Assert.Equal(prer[2].Stpnm, Find.Row(form, "disp_pre", 1).StopName);
