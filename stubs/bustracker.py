@@ -48,11 +48,11 @@ def stops_ahead(vehicle, now):
 
 def prediction(vehicle, minutes, stop, now):
     pattern = PATTERNS[vehicle['pid']]
-    return (now + datetime.timedelta(minutes=minutes), xml('prd', [
+    at = now + datetime.timedelta(minutes=minutes)
+    return (at, xml('prd', [
         ('tmstmp', stamp(now)), ('typ', 'A'), ('stpnm', stop[1]), ('stpid', stop[0]),
         ('vid', vehicle['vid']), ('dstp', int(minutes * vehicle['speed'])), ('rt', vehicle['rt']),
-        ('rtdir', pattern['dir']), ('des', pattern['des']),
-        ('prdtm', stamp(now + datetime.timedelta(minutes=minutes))), ('dly', 'false')]))
+        ('rtdir', pattern['dir']), ('des', pattern['des']), ('prdtm', stamp(at)), ('dly', 'false')]))
 
 
 def answer(call, q, now):
