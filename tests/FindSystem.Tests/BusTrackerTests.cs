@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using FindSystem;
 using Xunit;
 
@@ -83,19 +82,13 @@ public class BusTrackerTests
     {
         var bt = new BusTracker();
         bt.BusNum = 1940;
-        IWebProxy proxy = WebRequest.DefaultWebProxy;
-        try
+        Find.WithoutService(() =>
         {
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
             bt.GetVehicleFeatured();
             bt.GetPredictionsFeatured();
-            Assert.Equal(2, bt.TimeOutCount);
-            Assert.Equal(0, bt.VehicleGetFlag);
-        }
-        finally
-        {
-            WebRequest.DefaultWebProxy = proxy;
-        }
+        });
+        Assert.Equal(2, bt.TimeOutCount);
+        Assert.Equal(0, bt.VehicleGetFlag);
         bt.GetVehicleFeatured();
         Assert.Equal(0, bt.TimeOutCount);
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Threading;
 using FindSystem;
@@ -52,6 +53,23 @@ internal static class Find
             Thread.Sleep(20);
         }
         return File.ReadAllBytes("ledsign.bin").Skip((int)before).ToArray();
+    }
+
+    /// <summary>
+    /// Runs action with every request sent to a closed port, as if the service had stopped.
+    /// </summary>
+    public static void WithoutService(Action action)
+    {
+        IWebProxy proxy = WebRequest.DefaultWebProxy;
+        try
+        {
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
+            action();
+        }
+        finally
+        {
+            WebRequest.DefaultWebProxy = proxy;
+        }
     }
 
     public static BusTracker Tracker(frmFindsystem form)

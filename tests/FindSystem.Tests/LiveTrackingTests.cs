@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Threading;
 using FindSystem;
 using Xunit;
@@ -107,23 +106,17 @@ public class LiveTrackingTests
     public void EightFailedPollsShowNotDynamicInfo()
     {
         frmFindsystem form = Find.Form();
-        IWebProxy proxy = WebRequest.DefaultWebProxy;
-        try
+        Find.WithoutService(() =>
         {
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
             for (int i = 0; i < 7; i++)
             {
                 form.GetBusTrackerData();
             }
-            Assert.NotEqual("Not Dynamic Info", Find.Row(form, "disp_pre", 0).StopName);
-            form.GetBusTrackerData();
-            Assert.Equal("Not Dynamic Info", Find.Row(form, "disp_pre", 0).StopName);
-            Assert.Equal("Not Dynamic Info", Find.Get<string>(form, "strRtName"));
-        }
-        finally
-        {
-            WebRequest.DefaultWebProxy = proxy;
-        }
+        });
+        Assert.NotEqual("Not Dynamic Info", Find.Row(form, "disp_pre", 0).StopName);
+        Find.WithoutService(form.GetBusTrackerData);
+        Assert.Equal("Not Dynamic Info", Find.Row(form, "disp_pre", 0).StopName);
+        Assert.Equal("Not Dynamic Info", Find.Get<string>(form, "strRtName"));
     }
 
     [Fact]
