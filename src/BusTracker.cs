@@ -772,7 +772,7 @@ namespace FindSystem
         {
             string CTAWebPattern;
             PatternRecord[] MyPatternRecord = null;
-            CTAWebPattern = string.Format(CTAWeb1 + "getpatterns" + CTAWeb2 + CTAWeb6 + FormatURL0 + CTAWeb7 + FormatURL1, zRouteNum, zPatternID);//URL設定
+            CTAWebPattern = string.Format(CTAWeb1 + "getpatterns" + CTAWeb2 + CTAWeb3 + FormatURL0 + CTAWeb7 + FormatURL1, zRouteNum, zPatternID);//URL設定
             //バストラッカーの取得
             try
             {
@@ -844,7 +844,7 @@ namespace FindSystem
             RtdirRecord[] MyRrtdirRecord = null;
             // This uses the same URL as GetPatternFeatured. GetRrtdirRecord reads the "ptr" table
             // of that reply instead of the "pt" points.
-            CTAWebRrtdir = string.Format(CTAWeb1 + "getpatterns" + CTAWeb2 + CTAWeb6 + FormatURL0 + CTAWeb7 + FormatURL1, zRouteNum, zPatternID);
+            CTAWebRrtdir = string.Format(CTAWeb1 + "getpatterns" + CTAWeb2 + CTAWeb3 + FormatURL0 + CTAWeb7 + FormatURL1, zRouteNum, zPatternID);
 
             try
             {
@@ -904,9 +904,13 @@ namespace FindSystem
                 // ReadXml infers one table per repeated or structured element name. A reply with
                 // no vehicle element has no "Vehicle" table, and the method then returns null
                 // while still marking the fetch as successful.
-                MyDataSet.ReadXml(XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()));
-                // Closing the reply frees its connection for the next request.
-                MyWebResponse.Close();
+                // Closing the reply frees its connection for the next request, also when reading
+                // it fails.
+                using (MyWebResponse)
+                using (XmlReader MyXmlReader = XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()))
+                {
+                    MyDataSet.ReadXml(MyXmlReader);
+                }
                 DataTable dt = MyDataSet.Tables["Vehicle"];
                 // This is reset on every read so an error from an earlier reply does not carry
                 // over. Only this method sets ErrorFlag. It becomes 1 whenever ReadXml built an
@@ -965,8 +969,11 @@ namespace FindSystem
                 MyRequest.Timeout = 30000;//タイムアウト時間
                 MyWebResponse = MyRequest.GetResponse();
 
-                MyDataSet.ReadXml(XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()));
-                MyWebResponse.Close();
+                using (MyWebResponse)
+                using (XmlReader MyXmlReader = XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()))
+                {
+                    MyDataSet.ReadXml(MyXmlReader);
+                }
                 // Pattern points arrive as "pt" elements, and the array keeps their order in the
                 // reply.
                 DataTable dt = MyDataSet.Tables["pt"];
@@ -1008,8 +1015,11 @@ namespace FindSystem
                 MyRequest.Timeout = 30000;//タイムアウト時間
                 MyWebResponse = MyRequest.GetResponse();
 
-                MyDataSet.ReadXml(XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()));
-                MyWebResponse.Close();
+                using (MyWebResponse)
+                using (XmlReader MyXmlReader = XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()))
+                {
+                    MyDataSet.ReadXml(MyXmlReader);
+                }
                 // Transfer predictions come from the same "prd" table, read by
                 // GetTransferGuideRecord into the same record type.
                 DataTable dt = MyDataSet.Tables["prd"];
@@ -1052,8 +1062,11 @@ namespace FindSystem
                 MyRequest.Timeout = 30000;//タイムアウト時間
                 MyWebResponse = MyRequest.GetResponse();
 
-                MyDataSet.ReadXml(XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()));
-                MyWebResponse.Close();
+                using (MyWebResponse)
+                using (XmlReader MyXmlReader = XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()))
+                {
+                    MyDataSet.ReadXml(MyXmlReader);
+                }
                 DataTable dt = MyDataSet.Tables["prd"];
                 if (dt != null)
                 {
@@ -1092,8 +1105,11 @@ namespace FindSystem
                 MyRequest.Timeout = 30000;//タイムアウト時間
                 MyWebResponse = MyRequest.GetResponse();
 
-                MyDataSet.ReadXml(XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()));
-                MyWebResponse.Close();
+                using (MyWebResponse)
+                using (XmlReader MyXmlReader = XmlReader.Create(MyWebResponse.GetResponseStream(), CreateSafeXmlSettings()))
+                {
+                    MyDataSet.ReadXml(MyXmlReader);
+                }
                 DataTable dt = MyDataSet.Tables["ptr"];
                 if (dt != null)
                 {

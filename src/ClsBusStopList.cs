@@ -82,11 +82,11 @@ namespace FindSystem {
         }
 
         /// <summary>
-        /// Ascending longitude lists stops from west to east; for example 139.5 comes before 139.7.
+        /// Descending longitude lists stops from east to west; for example 139.7 comes before 139.5.
         /// </summary>
         public void GetSortWest(string fileName) {
             var xml = XDocument.Load(fileName);
-            var items = xml.Root.Elements().OrderBy(p => (float)p.Element("lon"));
+            var items = xml.Root.Elements().OrderByDescending(p => (float)p.Element("lon"));
             foreach (var item in items) {
                 BusStopInfo bi = new BusStopInfo();
                 bi.stpid = item.Element("stpid").Value;
@@ -98,11 +98,11 @@ namespace FindSystem {
         }
 
         /// <summary>
-        /// Descending longitude lists stops from east to west.
+        /// Ascending longitude lists stops from west to east.
         /// </summary>
         public void GetSortEast(string fileName) {
             var xml = XDocument.Load(fileName);
-            var items = xml.Root.Elements().OrderByDescending(p => (float)p.Element("lon"));
+            var items = xml.Root.Elements().OrderBy(p => (float)p.Element("lon"));
             foreach (var item in items) {
                 BusStopInfo bi = new BusStopInfo();
                 bi.stpid = item.Element("stpid").Value;

@@ -31,25 +31,30 @@ namespace FindSystem
             // With no resolver, DTDs or external entities referenced by the file are not fetched.
             XmlReader.XmlResolver = null;
 
-            while (XmlReader.Read())
+            try
             {
-                if (XmlReader.NodeType == XmlNodeType.Element)  // 要素の開始タグ
+                while (XmlReader.Read())
                 {
-                    ele = XmlReader.LocalName;
-                    if (ele.Equals("bustime-response")){}
-                    else if (XmlReader.LocalName.Equals("dir"))
+                    if (XmlReader.NodeType == XmlNodeType.Element)  // 要素の開始タグ
                     {
-                        String busDirection;
-                        // ReadString returns the element's text and leaves the reader at its end
-                        // tag. Each dir element appends one entry; earlier calls are never
-                        // cleared, so duplicates accumulate.
-                        busDirection = XmlReader.ReadString();
-                        BoundInfos.Add(busDirection);
+                        ele = XmlReader.LocalName;
+                        if (ele.Equals("bustime-response")){}
+                        else if (XmlReader.LocalName.Equals("dir"))
+                        {
+                            String busDirection;
+                            // ReadString returns the element's text and leaves the reader at its end
+                            // tag. Each dir element appends one entry; earlier calls are never
+                            // cleared, so duplicates accumulate.
+                            busDirection = XmlReader.ReadString();
+                            BoundInfos.Add(busDirection);
+                        }
                     }
                 }
             }
-
-            XmlReader.Close();
+            finally
+            {
+                XmlReader.Close();
+            }
         }
 
         // バスの方向数を取得

@@ -27,29 +27,32 @@ namespace FindSystem {
             XmlTextReader reader = new XmlTextReader(fileName);
             reader.XmlResolver = null;
             RouteInfo ri = null;
-            while (reader.Read()) {
-                if (reader.NodeType == XmlNodeType.Element) {
-                    // The root element is matched only so it is skipped without falling into the
-                    // other branches.
-                    if (reader.LocalName.Equals("bustime-response")) {
-                    } else if (reader.LocalName.Equals("route")) {
-                        ri = new RouteInfo();
-                    } else if (reader.LocalName.Equals("rt")) {
-                        // An rt or rtnm element before any route element leaves ri null and throws
-                        // here.
-                        ri.rt = reader.ReadString();
-                    } else if (reader.LocalName.Equals("rtnm")) {
-                        ri.rtnm = reader.ReadString();
-                    }
-                } else if (reader.NodeType == XmlNodeType.EndElement) {
-                    if (reader.LocalName.Equals("route")) {
-                        // The route is stored only at its end tag, after rt and rtnm have been
-                        // filled; an unclosed route is never added.
-                        riList.Add(ri);
+            try {
+                while (reader.Read()) {
+                    if (reader.NodeType == XmlNodeType.Element) {
+                        // The root element is matched only so it is skipped without falling into the
+                        // other branches.
+                        if (reader.LocalName.Equals("bustime-response")) {
+                        } else if (reader.LocalName.Equals("route")) {
+                            ri = new RouteInfo();
+                        } else if (reader.LocalName.Equals("rt")) {
+                            // An rt or rtnm element before any route element leaves ri null and throws
+                            // here.
+                            ri.rt = reader.ReadString();
+                        } else if (reader.LocalName.Equals("rtnm")) {
+                            ri.rtnm = reader.ReadString();
+                        }
+                    } else if (reader.NodeType == XmlNodeType.EndElement) {
+                        if (reader.LocalName.Equals("route")) {
+                            // The route is stored only at its end tag, after rt and rtnm have been
+                            // filled; an unclosed route is never added.
+                            riList.Add(ri);
+                        }
                     }
                 }
+            } finally {
+                reader.Close();
             }
-            reader.Close();
         }
 
         public int GetRouteCount() {

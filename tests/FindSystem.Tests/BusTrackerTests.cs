@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using FindSystem;
@@ -75,6 +76,24 @@ public class BusTrackerTests
         Assert.Null(bt.GetVehicleFeatured());
         Assert.Equal(1, bt.ErrorFlag);
         Assert.Equal(1, bt.VehicleGetFlag);
+    }
+
+    [Fact]
+    public void RepliesCutOffMidwayLeaveNoConnectionHeld()
+    {
+        var bt = new BusTracker();
+        var fetches = new Func<object>[] { bt.GetVehicleFeatured, bt.GetPatternFeatured, bt.GetPredictionsFeatured, bt.GetTransferGuideFeatured, bt.GetRtdirFeatured };
+        // A reply left open holds one of the two connections to the service, so the fetch after
+        // two of them waits for the 30 s timeout.
+        Find.WithReply("<bustime-response><vehicle><vid>", () =>
+        {
+            foreach (Func<object> fetch in fetches.Concat(fetches).Concat(fetches.Take(1)))
+            {
+                var watch = Stopwatch.StartNew();
+                Assert.Null(fetch());
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), fetch.Method.Name + " waited for a connection");
+            }
+        });
     }
 
     [Fact]

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using FindSystem;
 using Xunit;
@@ -60,10 +61,50 @@ internal static class Find
     /// </summary>
     public static void WithoutService(Action action)
     {
+        WithProxy("http://127.0.0.1:9", action);
+    }
+
+    /// <summary>
+    /// Runs action with every request answered with reply, as if the service had sent it.
+    /// </summary>
+    public static void WithReply(string reply, Action action)
+    {
+        var listener = new HttpListener();
+        listener.Prefixes.Add("http://*:8099/");
+        listener.Start();
+        new Thread(() =>
+        {
+            byte[] body = Encoding.UTF8.GetBytes(reply);
+            try
+            {
+                while (true)
+                {
+                    HttpListenerResponse response = listener.GetContext().Response;
+                    response.OutputStream.Write(body, 0, body.Length);
+                    response.Close();
+                }
+            }
+            catch (Exception)
+            {
+                // The listener was closed.
+            }
+        }) { IsBackground = true }.Start();
+        try
+        {
+            WithProxy("http://127.0.0.1:8099", action);
+        }
+        finally
+        {
+            listener.Close();
+        }
+    }
+
+    private static void WithProxy(string address, Action action)
+    {
         IWebProxy proxy = WebRequest.DefaultWebProxy;
         try
         {
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
+            WebRequest.DefaultWebProxy = new WebProxy(address);
             action();
         }
         finally

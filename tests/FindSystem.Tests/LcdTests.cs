@@ -105,10 +105,11 @@ public class LcdTests
         bounds.GetBoundInfo("FindSystemDatabase/xml/getdirections/getdirections_4.xml");
         Assert.Equal(new[] { "East Bound", "West Bound" }, Enumerable.Range(0, bounds.GetBoundCount()).Select(bounds.GetBoundInfo));
 
-        Assert.Equal("3101", FirstStop(l => l.GetSortNorth("FindSystemDatabase/xml/getstops/getstops_3_South.xml")));
-        Assert.Equal("3008", FirstStop(l => l.GetSortSouth("FindSystemDatabase/xml/getstops/getstops_3_North.xml")));
-        Assert.Equal("4101", FirstStop(l => l.GetSortWest("FindSystemDatabase/xml/getstops/getstops_4_West.xml")));
-        Assert.Equal("4005", FirstStop(l => l.GetSortEast("FindSystemDatabase/xml/getstops/getstops_4_East.xml")));
+        // Each bound's list starts at the first stop its bus comes to.
+        Assert.Equal("3001", FirstStop(l => l.GetSortNorth("FindSystemDatabase/xml/getstops/getstops_3_North.xml")));
+        Assert.Equal("3108", FirstStop(l => l.GetSortSouth("FindSystemDatabase/xml/getstops/getstops_3_South.xml")));
+        Assert.Equal("4105", FirstStop(l => l.GetSortWest("FindSystemDatabase/xml/getstops/getstops_4_West.xml")));
+        Assert.Equal("4001", FirstStop(l => l.GetSortEast("FindSystemDatabase/xml/getstops/getstops_4_East.xml")));
     }
 
     private static string FirstStop(Action<ClsBusStopList> read)
