@@ -28,11 +28,13 @@ namespace FindSystem
         {
             // Lines look like "2009/03/01 09:50:00 : GetVehicleRecord Error...". Flush makes the
             // file listener write at once.
-            Trace.WriteLine(string.Format("{0} : " + message, DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss")));
+            Trace.WriteLine(string.Format("{0} : {1}", DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"), message));
             Trace.Flush();
         }
         public void Dispose()
         {
+            // Closing the listeners frees the log file.
+            Trace.Close();
             // This empties the process-wide listener list, so each later message needs a new
             // Clslog.
             Trace.Listeners.Clear();

@@ -97,6 +97,20 @@ public class BusTrackerTests
     }
 
     [Fact]
+    public void LogKeepsBracesAndFreesItsFile()
+    {
+        using (var log = new Clslog())
+        {
+            log.WriteLog("GetVehicleRecord Error {vid}");
+        }
+        string file = @"C:\findlog\findlog.txt";
+        Assert.EndsWith(" : GetVehicleRecord Error {vid}", File.ReadLines(file).Last());
+        using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+        {
+        }
+    }
+
+    [Fact]
     public void FailedFetchesCountUpUntilOneSucceeds()
     {
         var bt = new BusTracker();
