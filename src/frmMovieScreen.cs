@@ -66,7 +66,7 @@ namespace FindSystem
                 //ファイル変更があったので再生切りかえ
                 DirectXMoviePlay();
             }
-            else if (MediaPosition.CurrentPosition == MediaPosition.StopTime)
+            else if (MediaPosition != null && MediaPosition.CurrentPosition == MediaPosition.StopTime)
             {
                 //再生時間が最大になっていた
                 frmMain.NextMovieList();
@@ -85,6 +85,11 @@ namespace FindSystem
                 string MovieFilename = frmMain.MovieFilePath + frmMain.MovieFileName;
                 if (System.IO.File.Exists(MovieFilename))
                 {
+                    //前のムービーを停止
+                    if (graph != null)
+                    {
+                        graph.Stop();
+                    }
                     //ムービーフィルタグラフ構築
                     graph = new QuartzTypeLib.FilgraphManagerClass();
                     graph.RenderFile(MovieFilename);

@@ -13,6 +13,7 @@ namespace QuartzTypeLib
     {
         void RenderFile(string strFilename);
         void Run();
+        void Stop();
     }
 
     public interface IMediaPosition
@@ -58,6 +59,11 @@ namespace QuartzTypeLib
         {
             clock.Restart();
             Show();
+        }
+
+        public void Stop()
+        {
+            clock.Stop();
         }
 
         public double CurrentPosition

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using FindSystem;
 using Xunit;
@@ -46,6 +47,27 @@ public class LcdTests
         form.NextMovieList();
         Assert.Equal("Default" + Period() + "1.mpg", form.MovieFileName);
         Assert.Equal(0, form.ml.MovieListCntr);
+    }
+
+    [Fact]
+    public void MovieScreenWaitsWhileNothingPlaysAndStopsTheMovieItLeaves()
+    {
+        frmFindsystem form = Find.Form();
+        using (var screen = new frmMovieScreen(form))
+        {
+            // Nothing plays yet, as when the first movie could not be played.
+            Find.Call(screen, "timer1_Tick", screen, EventArgs.Empty);
+
+            form.MovieFileName = "DefaultPeak1.mpg";
+            Find.Call(screen, "timer1_Tick", screen, EventArgs.Empty);
+            var left = Find.Get<QuartzTypeLib.IMediaPosition>(screen, "MediaPosition");
+            form.MovieFileName = "DefaultPeak2.mpg";
+            Find.Call(screen, "timer1_Tick", screen, EventArgs.Empty);
+            double stoppedAt = left.CurrentPosition;
+            Thread.Sleep(100);
+            Assert.Equal(stoppedAt, left.CurrentPosition);
+            Assert.NotSame(left, Find.Get<QuartzTypeLib.IMediaPosition>(screen, "MediaPosition"));
+        }
     }
 
     [Fact]
