@@ -3034,6 +3034,7 @@ namespace FindSystem
 
 				int intSize = (int)br.BaseStream.Length;
 				byte[] b = br.ReadBytes(intSize);
+				fs.Close();
 
 				int bitnum = b[0];
 
@@ -3059,8 +3060,11 @@ namespace FindSystem
 							Byte bydata = b[4 + y * 2];
 							SetLedBit(bydata, 8, y, LedData);
 
+							// The second byte lies 8 pixels right of the first.
+							xpntr += 8;
 							bydata = b[4 + y * 2 + 1];
 							SetLedBit(bydata, bitnum - 8, y, LedData);
+							xpntr -= 8;
 						}
 					}
 					// Moves the shared cursor past the glyph. There is no gap added here, so
@@ -3072,7 +3076,6 @@ namespace FindSystem
 					//Return in order to create a new data
 					return true;
 				}
-				fs.Close();
 				//Creating a new data out has been completed
 				return false;
 			}
@@ -3174,6 +3177,8 @@ namespace FindSystem
 				}
 				Bitmap mdfImg = iimg.CreateRouteInfoImage(strRtName, strRtNumber, strRtBound, cbai.StopName, "");
 				iimg.SaveRouteInfoImage(mdfImg, MovieFilePath, "RouteInfomation.jpg", ImageFormat.Jpeg);
+				mdfImg.Dispose();
+				orig.Dispose();
 				NextImageDisplayCntr = TIME_IMAGEDISP;
 				NotChangeLedFlag = 0;
 			}
@@ -3419,24 +3424,27 @@ namespace FindSystem
 				// write, returns false, and a retry overwrites the file.
 				wreq.Timeout = 2 * 60 * 1000; // 2 minutes
 
-				HttpWebResponse wres = (HttpWebResponse)wreq.GetResponse();
-				Stream ws = wres.GetResponseStream();
-
-				FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write);
-
-				byte[] buffer = new byte[1024];
-				int bytesRead = 0;
-
-				while (true)
+				// The reply and the file are closed also when a read fails midway, so that a retry
+				// can recreate the file.
+				using (HttpWebResponse wres = (HttpWebResponse)wreq.GetResponse())
+				using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
 				{
-					bytesRead = ws.Read(buffer, 0, buffer.Length);
-					if (bytesRead == 0)
-						break;
-					fs.Write(buffer, 0, bytesRead);
-				}
+					Stream ws = wres.GetResponseStream();
 
-				fs.Close();
-				ws.Close();
+					byte[] buffer = new byte[1024];
+					int bytesRead = 0;
+
+					while (true)
+					{
+						bytesRead = ws.Read(buffer, 0, buffer.Length);
+						if (bytesRead == 0)
+							break;
+						fs.Write(buffer, 0, bytesRead);
+					}
+
+					fs.Close();
+					ws.Close();
+				}
 				return true;
 			}
 			catch

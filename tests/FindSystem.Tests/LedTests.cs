@@ -91,6 +91,23 @@ public class LedTests
     }
 
     [Fact]
+    public void WideGlyphDrawsItsSecondByteBesideTheFirst()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "findsystem-wide.dat");
+        byte[] glyph = { 12, 0, 0, 0, 0xFF, 0xF0, 0x80, 0x10, 0x80, 0x10, 0x80, 0x10, 0x80, 0x10, 0x80, 0x10, 0xFF, 0xF0 };
+        File.WriteAllBytes(file, glyph);
+        frmFindsystem form = Find.Form();
+        byte[] strip = new byte[112];
+        Assert.False((bool)Find.Call(form, "FontDataRead", file, strip));
+        for (int y = 0; y < 7; y++)
+        {
+            Assert.Equal(glyph[4 + y * 2], strip[y * 16]);
+            Assert.Equal(glyph[5 + y * 2], strip[y * 16 + 1]);
+        }
+        Assert.Equal(12, Find.Get<int>(form, "xpntr"));
+    }
+
+    [Fact]
     public void LedDataReplaceMirrorsEachByte()
     {
         byte[] data = { 0x01, 0x03, 0xF0, 0x5A };
