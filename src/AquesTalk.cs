@@ -13,8 +13,10 @@ namespace FindSystem {
             // 案内文登録タイプのテスト用
 
             // このメソッドの発音
-            SpeechSynthesizer speech = new SpeechSynthesizer();
-            speech.Speak("Next bus stop on the display");
+            using (SpeechSynthesizer speech = new SpeechSynthesizer())
+            {
+                speech.Speak("Next bus stop on the display");
+            }
         }
 
         /// <summary>
@@ -23,9 +25,11 @@ namespace FindSystem {
         public static void ArriveNext(string TalkText)
         {
             // このメソッドの発音
-            SpeechSynthesizer speech = new SpeechSynthesizer();
-            speech.Speak("arrive soon");
-            speech.Speak(TalkText);
+            using (SpeechSynthesizer speech = new SpeechSynthesizer())
+            {
+                speech.Speak("arrive soon");
+                speech.Speak(TalkText);
+            }
         }
 
         public void GuideTalk()
@@ -33,11 +37,13 @@ namespace FindSystem {
             // 案内文登録タイプのテスト用
 
             // このメソッドの発音
-            SpeechSynthesizer speech = new SpeechSynthesizer();
-            speech.Speak("Next");
-            // Speaks GuideText as set on this instance; it starts as null, so it must be assigned
-            // before calling.
-            speech.Speak(GuideText);
+            using (SpeechSynthesizer speech = new SpeechSynthesizer())
+            {
+                speech.Speak("Next");
+                // Speaks GuideText as set on this instance; it starts as null, so it must be assigned
+                // before calling.
+                speech.Speak(GuideText);
+            }
         }
 
         public string ServiceText = null;

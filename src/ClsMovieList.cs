@@ -50,42 +50,44 @@ namespace FindSystem {
             }
 
             // 「MovieList」＋「Default」の構文
-            while (reader.Read()) {
-                if (reader.NodeType == XmlNodeType.Element) {
-                    if (reader.LocalName.Equals("FindSystem")) {
+            try {
+                while (reader.Read()) {
+                    if (reader.NodeType == XmlNodeType.Element) {
+                        if (reader.LocalName.Equals("FindSystem")) {
 
-                    } else if (reader.LocalName.Equals("movielist")) {
+                        } else if (reader.LocalName.Equals("movielist")) {
 
-                    } else if (reader.LocalName.Equals("MovieId")) {
-                        string data = reader.ReadString();
-                        if(id == data){
-                            idMatchFlag = true;
-                            // A fresh list is made on each matching MovieId, so a repeated id
-                            // keeps only the movies listed under its last occurrence.
-                            MovieNameList = new ArrayList();
-                        }
-
-                    } else if(reader.LocalName.Equals(deal)){
-                        if(idMatchFlag){
-                            parameterFlag = true;
+                        } else if (reader.LocalName.Equals("MovieId")) {
                             string data = reader.ReadString();
-                            MovieNameList.Add(data);
-                        }// if(idMatchFlag){
+                            if(id == data){
+                                idMatchFlag = true;
+                                // A fresh list is made on each matching MovieId, so a repeated id
+                                // keeps only the movies listed under its last occurrence.
+                                MovieNameList = new ArrayList();
+                            }
 
-                    } //if (reader.LocalName.Equals("movielist")) {
+                        } else if(reader.LocalName.Equals(deal)){
+                            if(idMatchFlag){
+                                parameterFlag = true;
+                                string data = reader.ReadString();
+                                MovieNameList.Add(data);
+                            }// if(idMatchFlag){
 
-                } else if (reader.NodeType == XmlNodeType.EndElement) {
-                    // Closing a movielist ends the match, so movie elements in later lists are not
-                    // taken for this id.
-                    if (reader.LocalName.Equals("movielist")) {
-                        if(idMatchFlag){
-                            idMatchFlag = false;
-                        }// if(idMatchFlag){
-                    } // if (reader.LocalName.Equals("movielist")) {
-                } //if (reader.NodeType == XmlNodeType.Element) {
-            } //while (reader.Read()) {
+                        } //if (reader.LocalName.Equals("movielist")) {
 
-            reader.Close();
+                    } else if (reader.NodeType == XmlNodeType.EndElement) {
+                        // Closing a movielist ends the match, so movie elements in later lists are not
+                        // taken for this id.
+                        if (reader.LocalName.Equals("movielist")) {
+                            if(idMatchFlag){
+                                idMatchFlag = false;
+                            }// if(idMatchFlag){
+                        } // if (reader.LocalName.Equals("movielist")) {
+                    } //if (reader.NodeType == XmlNodeType.Element) {
+                } //while (reader.Read()) {
+            } finally {
+                reader.Close();
+            }
             
             // True only when at least one movie element for this period was found under the
             // matching id.

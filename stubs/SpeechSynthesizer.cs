@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 namespace System.Speech.Synthesis
 {
-    public class SpeechSynthesizer
+    public class SpeechSynthesizer : IDisposable
     {
         public void Speak(string textToSpeak)
         {
@@ -17,6 +17,11 @@ namespace System.Speech.Synthesis
                 espeak.StandardInput.Close();
                 espeak.WaitForExit();
             }
+        }
+
+        public void Dispose()
+        {
+            // Each Speak has ended its espeak-ng process, so nothing is left to free.
         }
     }
 }
