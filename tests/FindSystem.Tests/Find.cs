@@ -80,6 +80,7 @@ internal static class Find
                 while (true)
                 {
                     HttpListenerResponse response = listener.GetContext().Response;
+                    response.ContentLength64 = body.Length;
                     response.OutputStream.Write(body, 0, body.Length);
                     response.Close();
                 }
