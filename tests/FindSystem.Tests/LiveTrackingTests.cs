@@ -163,7 +163,7 @@ public class LiveTrackingTests
             frmFindsystem form = Find.Form(talk: "Enable");
             form.GetBusTrackerData();
             string name = Find.Row(form, "disp_pre", 0).StopName;
-            for (int i = 0; i < 100 && !(File.Exists(said) && File.ReadAllText(said).Contains(name)); i++)
+            for (int i = 0; i < 100 && !(File.Exists(said) && File.ReadAllText(said).Contains(name + "\n")); i++)
             {
                 Thread.Sleep(50);
             }
