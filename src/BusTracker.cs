@@ -491,7 +491,7 @@ namespace FindSystem
         private Clslog log;
         /// <summary>
         /// This holds the run of failed fetches since the last success. GetVehicleRecord,
-        /// GetPatternRecord, GetPredictionsRecord and GetRrtdirRecord each add one per failure. A
+        /// GetPatternRecord, GetPredictionsRecord and GetRtdirRecord each add one per failure. A
         /// successful fetch in any of the five fetch methods sets it back to 0.
         /// </summary>
         public int TimeOutCount;
@@ -840,15 +840,15 @@ namespace FindSystem
         }
         public RtdirRecord[] GetRtdirFeatured()
         {
-            string CTAWebRrtdir;
-            RtdirRecord[] MyRrtdirRecord = null;
-            // This uses the same URL as GetPatternFeatured. GetRrtdirRecord reads the "ptr" table
+            string CTAWebRtdir;
+            RtdirRecord[] MyRtdirRecord = null;
+            // This uses the same URL as GetPatternFeatured. GetRtdirRecord reads the "ptr" table
             // of that reply instead of the "pt" points.
-            CTAWebRrtdir = string.Format(CTAWeb1 + "getpatterns" + CTAWeb2 + CTAWeb3 + FormatURL0 + CTAWeb7 + FormatURL1, zRouteNum, zPatternID);
+            CTAWebRtdir = string.Format(CTAWeb1 + "getpatterns" + CTAWeb2 + CTAWeb3 + FormatURL0 + CTAWeb7 + FormatURL1, zRouteNum, zPatternID);
 
             try
             {
-                MyRrtdirRecord = GetRrtdirRecord(CTAWebRrtdir);
+                MyRtdirRecord = GetRtdirRecord(CTAWebRtdir);
             }
             catch (NullReferenceException e)
             {
@@ -861,7 +861,7 @@ namespace FindSystem
             {
 
             }
-            return MyRrtdirRecord;
+            return MyRtdirRecord;
         }
         #endregion
 
@@ -1093,9 +1093,9 @@ namespace FindSystem
             }
             return MyPredictionsRecord;
         }                
-        public RtdirRecord[] GetRrtdirRecord(string inRequestUrl)
+        public RtdirRecord[] GetRtdirRecord(string inRequestUrl)
         {
-            RtdirRecord[] MyRrtdirRecord = null;
+            RtdirRecord[] MyRtdirRecord = null;
             DataSet MyDataSet = new DataSet();
 
             WebResponse MyWebResponse;
@@ -1113,10 +1113,10 @@ namespace FindSystem
                 DataTable dt = MyDataSet.Tables["ptr"];
                 if (dt != null)
                 {
-                    MyRrtdirRecord = new RtdirRecord[dt.Rows.Count];
+                    MyRtdirRecord = new RtdirRecord[dt.Rows.Count];
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        MyRrtdirRecord[i] = new RtdirRecord(dt.Rows[i]);
+                        MyRtdirRecord[i] = new RtdirRecord(dt.Rows[i]);
                     }
                 }
                 RouteGetFlag = 1;//取得成功なら1
@@ -1127,7 +1127,7 @@ namespace FindSystem
                 //エラーログを吐く
                 using (log = new Clslog())
                 {
-                    log.WriteLog("GetRrtdirRecord Error" + e);
+                    log.WriteLog("GetRtdirRecord Error" + e);
                 }
             }
             catch
@@ -1135,7 +1135,7 @@ namespace FindSystem
                 RouteGetFlag = 0;
                 TimeOutCount++;
             }
-            return MyRrtdirRecord;
+            return MyRtdirRecord;
                 
         }
 
