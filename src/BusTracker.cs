@@ -90,9 +90,8 @@ namespace FindSystem
                 set{zDes = value;}
             }
 
-            internal VehicleRecord(DataRow inDataRow)
+            internal VehicleRecord(DataRow dr)
             {
-                DataRow dr = inDataRow;
                 zVid = Convert.ToInt32(dr["vid"]);
                 // tmstmp must have the "yyyyMMdd HH:mm" shape that CreateDateTime cuts by
                 // position.
@@ -121,9 +120,8 @@ namespace FindSystem
                 get { return this.zRtdir; }
                 set { this.zRtdir = value; }
             }
-            internal RtdirRecord(DataRow inDataRow)
+            internal RtdirRecord(DataRow dr)
             {
-                DataRow dr = inDataRow;
                 zRtdir = Convert.ToString(dr["rtdir"]);
             }
         }
@@ -180,9 +178,8 @@ namespace FindSystem
                 get { return this.zPdist; }
                 set { this.zPdist = value; }
             }
-            internal PatternRecord(DataRow inDataRow)
+            internal PatternRecord(DataRow dr)
             {
-                DataRow dr = inDataRow;
                 zSeq = Convert.ToInt32(dr["seq"]);
                 zLat = Convert.ToDouble(dr["lat"]);
                 zLon = Convert.ToDouble(dr["lon"]);
@@ -274,9 +271,8 @@ namespace FindSystem
                 get { return this.zDly; }
                 set { this.zDly = value; }
             }
-            internal PredictionsRecord(DataRow inDataRow)
+            internal PredictionsRecord(DataRow dr)
             {
-                DataRow dr = inDataRow;
                 zVid = Convert.ToInt32(dr["vid"]);
                 zTmstmp = CreateDateTime(Convert.ToString(dr["tmstmp"]));
                 zTyp = Convert.ToString(dr["typ"]);
@@ -446,9 +442,8 @@ namespace FindSystem
                 set { this.zRelrtdir10 = value; }
             }
             #endregion
-            internal StopRelationRecord(DataRow inDataRow)
+            internal StopRelationRecord(DataRow dr)
             {
-                DataRow dr = inDataRow;
                 zRt = Convert.ToString(dr["rt"]);
                 // Stpid must have a value. .Value throws when Cast.ToInt32 returns none, and that
                 // ends the whole read in GetStopRelationRecord.
