@@ -376,14 +376,14 @@ namespace FindSystem
 				bt.PatternID = 0;
 				bt.LastStop = "";
 				strRtBound = "North Bound";
-				strRtNumber = Convert.ToString("0");
+				strRtNumber = "0";
 				strRtName = "Now loading...";
 
 				Comp_Predata = "0";
 				disp_Predata[0].StopId = null;
 				disp_Predata[0].StationNumber = null;
 				disp_Predata[0].StopName = "Now loading...";
-				disp_Predata[0].ForecastTime = Convert.ToInt32(0);
+				disp_Predata[0].ForecastTime = 0;
 				disp_Predata[0].divisions = "";
 				disp_Predata[0].MovieId = "";
 				disp_Predata[0].TransfersGuide = "";
@@ -392,7 +392,7 @@ namespace FindSystem
 				disp_Transfar[0].StationNumber = null;
 				disp_Transfar[0].StopName = "";
 				disp_Transfar[0].TransfersGuide = "Now loading...";
-				disp_Transfar[0].ForecastTime = Convert.ToInt32(0);
+				disp_Transfar[0].ForecastTime = 0;
 				disp_Transfar[0].MovieId = "";
 				disp_Transfar[0].divisions = "";
 
@@ -406,7 +406,7 @@ namespace FindSystem
 					disp_Predata[j].StopId = null;
 					disp_Predata[j].StationNumber = null;
 					disp_Predata[j].StopName = "";
-					disp_Predata[j].ForecastTime = Convert.ToInt32(0);
+					disp_Predata[j].ForecastTime = 0;
 					disp_Predata[j].divisions = "";
 					disp_Predata[j].MovieId = "";
 					disp_Predata[j].TransfersGuide = "";
@@ -415,7 +415,7 @@ namespace FindSystem
 					disp_Transfar[j].StationNumber = null;
 					disp_Transfar[j].StopName = "";
 					disp_Transfar[j].TransfersGuide = "";
-					disp_Transfar[j].ForecastTime = Convert.ToInt32(0);
+					disp_Transfar[j].ForecastTime = 0;
 					disp_Transfar[j].MovieId = "";
 					disp_Transfar[j].divisions = "";
 
@@ -845,7 +845,7 @@ namespace FindSystem
 										if (prer[0].Rtdir == prer[i].Rtdir)
 										{
 											disp_Predata[i].StopId = Convert.ToString(prer[i].Stpid);
-											disp_Predata[i].StopName = Convert.ToString(prer[i].Stpnm);
+											disp_Predata[i].StopName = prer[i].Stpnm;
 											disp_Predata[i].ForecastTime = Convert.ToInt32((prer[i].Prdtm - prer[i].Tmstmp).TotalMinutes);
 
 											// Values outside 0–199 are cleared to null, and a null
@@ -872,7 +872,7 @@ namespace FindSystem
 											disp_Predata[i].TransfersGuide = "";
 
 											disp_Predata2[i].StopId = Convert.ToString(prer[i].Stpid);
-											disp_Predata2[i].StopName = Convert.ToString(prer[i].Stpnm);
+											disp_Predata2[i].StopName = prer[i].Stpnm;
 											disp_Predata2[i].ForecastTime = Convert.ToInt32((prer[i].Prdtm - prer[i].Tmstmp).TotalMinutes);
 											disp_Predata2[i].divisions = "";
 											// The movie lookup uses the id from disp_Predata,
@@ -898,7 +898,7 @@ namespace FindSystem
 									// Slot 5 always holds the destination, taken from the
 									// vehicle's Des, with no forecast.
 									disp_Predata[5].StopId = "";
-									disp_Predata[5].StopName = Convert.ToString(vr[0].Des);
+									disp_Predata[5].StopName = vr[0].Des;
 									if (disp_Predata[5].StopName == null)
 									{
 										disp_Predata[5].StopName = "";
@@ -1183,7 +1183,7 @@ namespace FindSystem
 						bt.PatternID = 0;
 						bt.LastStop = "";
 						strRtBound = "";
-						strRtNumber = Convert.ToString("0");
+						strRtNumber = "0";
 						strRtName = "Please Confirm Vehicles ID";
 						disp_Predata[0].StopId = "";
 						disp_Predata[0].StationNumber = "";
@@ -1205,7 +1205,7 @@ namespace FindSystem
 						disp_pre.Add(disp_Predata[0]);
 						disp_tg.Add(disp_Transfar[0]);
 
-						for (int i = 1; i < (10); i++)
+						for (int i = 1; i < 10; i++)
 						{
 							disp_Predata[i].StopId = "";
 							disp_Predata[i].StationNumber = "";
@@ -1243,7 +1243,7 @@ namespace FindSystem
 						bt.PatternID = 0;
 						bt.LastStop = "";
 						strRtBound = "";
-						strRtNumber = Convert.ToString("0");
+						strRtNumber = "0";
 						strRtName = "Please Confirm Vehicles ID";
 						disp_Predata[0].StopId = "";
 						disp_Predata[0].StationNumber = "";
@@ -1265,7 +1265,7 @@ namespace FindSystem
 						disp_pre.Add(disp_Predata[0]);
 						disp_tg.Add(disp_Transfar[0]);
 
-						for (int i = 1; i < (10); i++)
+						for (int i = 1; i < 10; i++)
 						{
 							disp_Predata[i].StopId = "";
 							disp_Predata[i].StationNumber = "";
@@ -1301,7 +1301,7 @@ namespace FindSystem
 					bt.PatternID = 0;
 					bt.LastStop = "";
 					strRtBound = "";
-					strRtNumber = Convert.ToString("0");
+					strRtNumber = "0";
 					strRtName = "Please Confirm Vehicles ID";
 					disp_Predata[0].StopId = "";
 					disp_Predata[0].StationNumber = "";
@@ -1323,7 +1323,7 @@ namespace FindSystem
 					disp_pre.Add(disp_Predata[0]);
 					disp_tg.Add(disp_Transfar[0]);
 
-					for (int i = 1; i < (10); i++)
+					for (int i = 1; i < 10; i++)
 					{
 						disp_Predata[i].StopId = "";
 						disp_Predata[i].StationNumber = "";
@@ -1377,7 +1377,7 @@ namespace FindSystem
 										// here.
 										disp_ThinningOutPre[0].StopId = Convert.ToString(prer[intNumberOfThinningOut].Stpid);
 										Comp_Predata = disp_ThinningOutPre[0].StopId;
-										disp_ThinningOutPre[0].StopName = Convert.ToString(prer[intNumberOfThinningOut].Stpnm);
+										disp_ThinningOutPre[0].StopName = prer[intNumberOfThinningOut].Stpnm;
 										disp_ThinningOutPre[0].ForecastTime = Convert.ToInt32((prer[intNumberOfThinningOut].Prdtm - prer[intNumberOfThinningOut].Tmstmp).TotalMinutes);
 										if (disp_ThinningOutPre[0].ForecastTime > 199)
 										{
@@ -1424,7 +1424,7 @@ namespace FindSystem
 								disp_ThinningOutPre[5].StationNumber = "";
 								if (vr2[0].Des != null)
 								{
-									disp_ThinningOutPre[5].StopName = Convert.ToString(vr2[0].Des);
+									disp_ThinningOutPre[5].StopName = vr2[0].Des;
 								}
 								else
 								{
@@ -1509,7 +1509,7 @@ namespace FindSystem
 								bt.PatternID = 0;
 								bt.LastStop = "";
 								strRtBound = "";
-								strRtNumber = Convert.ToString("0");
+								strRtNumber = "0";
 								strRtName = "Please Confirm Vehicles ID";
 								disp_Predata[0].StopId = "";
 								disp_Predata[0].StationNumber = "";
@@ -1531,7 +1531,7 @@ namespace FindSystem
 								disp_pre.Add(disp_Predata[0]);
 								disp_tg.Add(disp_Transfar[0]);
 
-								for (int i = 1; i < (10); i++)
+								for (int i = 1; i < 10; i++)
 								{
 									disp_Predata[i].StopId = "";
 									disp_Predata[i].StationNumber = "";
@@ -1568,7 +1568,7 @@ namespace FindSystem
 						bt.PatternID = 0;
 						bt.LastStop = "";
 						strRtBound = "";
-						strRtNumber = Convert.ToString("0");
+						strRtNumber = "0";
 						strRtName = "Not Dynamic Info";
 						Comp_Predata = "0000";
 						disp_Predata[0].StationNumber = "";
@@ -1632,7 +1632,7 @@ namespace FindSystem
 						disp_ThinningOutPre[5].StopId = "";
 						if (vr2[0].Des != null)
 						{
-							disp_ThinningOutPre[5].StopName = Convert.ToString(vr2[0].Des);
+							disp_ThinningOutPre[5].StopName = vr2[0].Des;
 						}
 						else
 						{
@@ -1655,7 +1655,6 @@ namespace FindSystem
 
 						for (int i = 1; i < 5; i++)
 						{
-							int SW3 = 0;
 							if (disp_Predata[i] != null)
 							{
 								disp_ThinningOutPre[i].StopId = disp_Predata[i].StopId;
@@ -1728,7 +1727,7 @@ namespace FindSystem
 						disp_ThinningOutPre[5].StationNumber = "";
 						if (vr2[0].Des != null)
 						{
-							disp_ThinningOutPre[5].StopName = Convert.ToString(vr2[0].Des);
+							disp_ThinningOutPre[5].StopName = vr2[0].Des;
 						}
 						else
 						{
@@ -1752,7 +1751,6 @@ namespace FindSystem
 
 						for (int i = 1; i < 5; i++)
 						{
-							int SW3 = 0;
 							if (disp_Predata[i + intNumberOfThinningOut] != null)
 							{
 								disp_ThinningOutPre[i].StopId = disp_Predata2[i + intNumberOfThinningOut].StopId;
@@ -1855,7 +1853,7 @@ namespace FindSystem
 						bt.PatternID = 0;
 						bt.LastStop = "";
 						strRtBound = "";
-						strRtNumber = Convert.ToString("0");
+						strRtNumber = "0";
 						strRtName = "Please Confirm Vehicles ID";
 						disp_Predata[0].StopId = "";
 						disp_Predata[0].StationNumber = "";
@@ -1877,7 +1875,7 @@ namespace FindSystem
 						disp_pre.Add(disp_Predata[0]);
 						disp_tg.Add(disp_Transfar[0]);
 
-						for (int i = 1; i < (10); i++)
+						for (int i = 1; i < 10; i++)
 						{
 							disp_Predata[i].StopId = "";
 							disp_Predata[i].StationNumber = "";
@@ -1939,7 +1937,7 @@ namespace FindSystem
 							bt.PatternID = 0;
 							bt.LastStop = "";
 							strRtBound = "";
-							strRtNumber = Convert.ToString("0");
+							strRtNumber = "0";
 							strRtName = "Please Confirm Vehicles ID";
 							disp_Predata[0].StopId = "";
 							disp_Predata[0].StationNumber = "";
@@ -1961,7 +1959,7 @@ namespace FindSystem
 							disp_pre.Add(disp_Predata[0]);
 							disp_tg.Add(disp_Transfar[0]);
 
-							for (int i = 1; i < (10); i++)
+							for (int i = 1; i < 10; i++)
 							{
 								disp_Predata[i].StopId = "";
 								disp_Predata[i].StationNumber = "";
@@ -2093,9 +2091,9 @@ namespace FindSystem
 					double d = Distance[1] - Distance[0];
 
 					//Elapsed time (hours)
-					double bth = ((TimeSpan)(BusTime[1] - BusTime[0])).Hours;
+					double bth = (BusTime[1] - BusTime[0]).Hours;
 					//Elapsed time (minutes)
-					double btm = ((TimeSpan)(BusTime[1] - BusTime[0])).Minutes + bth * 60;
+					double btm = (BusTime[1] - BusTime[0]).Minutes + bth * 60;
 
 					// A bus that stood still or moved backwards, or two samples inside the same
 					// minute, would give zero or a negative rate. The speed then falls back to 15
@@ -2244,7 +2242,6 @@ namespace FindSystem
 				XmlDoc.Load(filepath + filename);
 
 				XmlElement XmlDocEle = XmlDoc.DocumentElement;
-				XmlDocument xd = new XmlDocument();
 
 				foreach (XmlElement childNode in XmlDocEle.ChildNodes)
 				{
@@ -2266,7 +2263,7 @@ namespace FindSystem
 					}
 					else if (childNode.Name == "LedBrightness")
 					{
-						SelectedLedBrightness = Convert.ToInt32(childNode.InnerText.ToString());
+						SelectedLedBrightness = Convert.ToInt32(childNode.InnerText);
 					}
 					else if (childNode.Name == "Busnumber")
 					{
@@ -3201,7 +3198,7 @@ namespace FindSystem
 						// is used, and an empty list falls back to the route image.
 						if (cbai.MovieId != "" & cbai.MovieId != null)
 						{
-							ml = new ClsMovieList(MovieListXmlFile, cbai.MovieId.ToString());
+							ml = new ClsMovieList(MovieListXmlFile, cbai.MovieId);
 							if (ml.MovieListNum > 0)
 							{
 								MovieFileName = ml.MovieNameList[ml.MovieListCntr].ToString();
