@@ -279,14 +279,14 @@ namespace FindSystem
             MsgFontSize = INFO_FSIZE;
 
             //行先表示先サイズ
-            routeTxtRect = new Rectangle(20, 20, 984, 72);
+            routeTxtRect = new Rectangle(20, 20, ROUTENAME_TEXT_W, 72);
             // Rows are stacked by the text heights, not by the taller rectangle heights. Bounds
             // top = 20 + 60 + 20 = 100, next-stop top = 100 + 32 + 10 = 142, notice top = 142 + 32
             // + 30 = 204.
             int h = ROUTENAME_TEXT_H;
-            boundsTxtRect = new Rectangle(20, routeTxtRect.Top + h + 20, 984, 38);
+            boundsTxtRect = new Rectangle(20, routeTxtRect.Top + h + 20, BOUNDS_TEXT_W, 38);
             h = BOUNDS_TEXT_H;
-            NextStopTxtRect = new Rectangle(20, boundsTxtRect.Top + h + 10, 984, 38);
+            NextStopTxtRect = new Rectangle(20, boundsTxtRect.Top + h + 10, NEXT_TEXT_W, 38);
             h = NEXT_TEXT_H;
             serviceTxtRect = new Rectangle(20, NextStopTxtRect.Top + h + 30, MSG_TEXT_W, MSG_TEXT_H);
             // Bottom-right corner with a 20 px blank: x = 1024 - 20 - 400 = 604, y = 768 - 20 -
