@@ -2976,9 +2976,9 @@ namespace FindSystem
 					{
 						break;
 					}
-					// Shifts the base 3 pixels after each drawn character, but line 2823
-					// overwrites it with the cursor position, so only the cursor matters after the
-					// call.
+					// Shifts the base 3 pixels after each drawn character, but the end of this
+					// method overwrites it with the cursor position, so only the cursor matters
+					// after the call.
 					StationNumXpntr = StationNumXpntr + 3;
 				}
 			}
